@@ -40,8 +40,8 @@ namespace Utilities
 
     public enum UpdateProgressMode
     {
-        AddToExistingValue,
-        SetNewValue,
+        AddValueToExistingValue,
+        SetNewValueDiscardOldValue,
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ namespace Utilities
     public enum FormatType : int
     {
         Full,
-        Quick,
+        QuickFormat,
     }
 
     public enum FileSystemFormat : int

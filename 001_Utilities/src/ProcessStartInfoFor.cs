@@ -6,6 +6,6 @@ namespace Utilities
     public enum ProcessStartInfoFor
     {
         DiskPart=0,
-        CommandPrompt=1,
+        CommandWindow=1,
     }
 }

@@ -33,11 +33,11 @@ namespace SetupFromUSB.DiskDrive
                 // drive.
                 if (formatType == FormatType.QuickFormat)
                 {
-                    WinAPIs.FormatEx(driveName, Convert.ToInt32(MediaType.FixedDisk), fileSystemFormat.ToString(), volumeLabel, Convert.ToInt32(formatType), Convert.ToInt32(clusterSize), diskDriveFormatCallBackDelegate);
+                    WinAPIs.FormatEx(driveName, Convert.ToInt32(MediaType.FMIFS_HARDDISK), fileSystemFormat.ToString(), volumeLabel, Convert.ToInt32(formatType), Convert.ToInt32(clusterSize), diskDriveFormatCallBackDelegate);
                 }
                 else
                 {
-                    WinAPIs.FormatEx(driveName, Convert.ToInt32(MediaType.RemovableDisk), fileSystemFormat.ToString(), volumeLabel, Convert.ToInt32(formatType), Convert.ToInt32(clusterSize), diskDriveFormatCallBackDelegate);
+                    WinAPIs.FormatEx(driveName, Convert.ToInt32(MediaType.FMIFS_REMOVABLE), fileSystemFormat.ToString(), volumeLabel, Convert.ToInt32(formatType), Convert.ToInt32(clusterSize), diskDriveFormatCallBackDelegate);
                 }
             }
             catch
@@ -301,13 +301,10 @@ namespace SetupFromUSB.DiskDrive
                             if (logicalDisk != null)
                             {
                                 DiskInfo diskInfo = null;
-                                // This line is outside the try. A null VolumeName, as on media
-                                // with no file system, throws out of the whole listing instead of
-                                // falling back.
-                                String volumeName = logicalDisk["VolumeName"].ToString().Trim() == string.Empty ? "Volume name not specified" : logicalDisk["VolumeName"].ToString().Trim();
 
                                 try
                                 {
+                                    String volumeName = logicalDisk["VolumeName"].ToString().Trim() == string.Empty ? "Volume name not specified" : logicalDisk["VolumeName"].ToString().Trim();
                                     displayString = logicalDisk["Name"].ToString() + "\\ - " + FileUtility.GetDiskSizeString(Convert.ToInt64(logicalDisk["Size"]), "0000.000") + " - " + logicalDisk["FileSystem"].ToString() + " -  (Removable Disk Drive) - " + volumeName;
                                     
                                     DiskDriveType diskDriveType = DiskDriveType.Unknown;

@@ -470,7 +470,7 @@ namespace SetupFromUSB.View
             {
                 // PROGRESS
                 // Provides progress callback in 0-100 format      (Action Info = pointer to int progress percentage (0-100))
-                case CallbackCommand.CCAPI_PROGRESS:
+                case CallbackCommand.PROGRESS:
                     // For a progress callback, actionInfo points to a 32-bit integer percentage
                     // from 0 to 100.
                     int percentCompleted = Marshal.ReadInt32(actionInfo);
@@ -482,14 +482,8 @@ namespace SetupFromUSB.View
 
                 // OUTPUT
                 // To receive chkdsk output strings        (Action Info = pointer to Unicode string)
-                case CallbackCommand.CCAPI_OUTPUT:
+                case CallbackCommand.OUTPUT:
                     string returnedData = Marshal.PtrToStringAuto(actionInfo);
-                    break;
-
-                // CONFIRMFORMAT
-                // Confirmation to remove R/O attribute        (ActionInfo = pointer to BOOLask user flag)
-                case CallbackCommand.CCAPI_CONFIRMFORMAT:
-                    Boolean ActionInfoBool = Convert.ToBoolean(Marshal.ReadByte(actionInfo));
                     break;
 
                 default:
@@ -870,7 +864,7 @@ namespace SetupFromUSB.View
                 DiskDriveDelegates.DiskDriveFormatCallBackDelegates diskDriveFormatCallBackDelegates = FormatProgressUpdate;
                 // The format is retried until it succeeds. Choosing Cancel ends the whole process
                 // at once, with exit code 0.
-                while (!(disk.FormatDisk(selectedDestination, FileSystemFormat.FATFileSystem, "Win_Setup", FormatType.QuickFormat, ClusterSize.Default, diskDriveFormatCallBackDelegates)))
+                while (!(disk.FormatDisk(selectedDestination, FileSystemFormat.FAT, "Win_Setup", FormatType.QuickFormat, ClusterSize.Default, diskDriveFormatCallBackDelegates)))
                 {
                     if (System.Windows.MessageBox.Show(Properties.Resources.ErrorMessage005, Properties.Resources.ErrorMessageHeading, MessageBoxButton.OKCancel, MessageBoxImage.Question, MessageBoxResult.OK) == MessageBoxResult.Cancel)
                     {
@@ -1053,7 +1047,7 @@ namespace SetupFromUSB.View
                     {
                         // Only a drive that is already FAT is accepted when it will not be
                         // formatted, because the drive is formatted as FAT otherwise.
-                        if (selectedDiskInfo.VolumeType == FileSystemFormat.FATFileSystem)
+                        if (selectedDiskInfo.VolumeType == DiskDriveType.FAT)
                         {
                             returnValue = true;
                         }

@@ -1,5 +1,4 @@
 using SetupFromUSB.Common;
-using SetupFromUSB.Interfaces;
 using SetupFromUSB.Properties;
 using System;
 using System.Collections.Generic;
