@@ -364,8 +364,8 @@ namespace SetupFromUSB.DiskDrive
         /// </summary>
         private string GetBootSecPath(String sourceLocation)
         {
-            // sourceLocation must end with a backslash, for example "D:\" gives "D:\BOOT".
-            String bootSecFilePath = sourceLocation + "BOOT";
+            // For example "D:\" gives "D:\BOOT" and "D:\Setup" gives "D:\Setup\BOOT".
+            String bootSecFilePath = Path.Combine(sourceLocation, "BOOT");
             return bootSecFilePath;
         }
 
