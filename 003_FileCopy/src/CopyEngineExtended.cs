@@ -64,10 +64,10 @@ namespace FileCopy
                     this.CopyStarted(file);
                 }
 
-                string destinationFolder = Path.GetDirectoryName(file.DestinationFilePath);
-                if (file.CreateDestinationFolder && !string.IsNullOrEmpty(destinationFolder) && !Directory.Exists(destinationFolder))
+                // CreateDirectory leaves an existing folder as it is.
+                if (file.CreateDestinationFolder)
                 {
-                    Directory.CreateDirectory(destinationFolder);
+                    Directory.CreateDirectory(Path.GetDirectoryName(file.DestinationFilePath));
                 }
 
                 using (FileStream source = new FileStream(file.SourceFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
