@@ -81,12 +81,13 @@ namespace SetupFromUSB.DiskDrive
         /// </summary>
         private bool CleanAndCreatePartition(string driveName)
         {
+            Process process = null;
             try
             {
                 //Configure the Process start Info
                 ProcessStartInfo processStartInfo = GetProcessStartInfo(ProcessStartInfoFor.DiskPart, false);
 
-                Process process = new Process();
+                process = new Process();
                 process.StartInfo = processStartInfo;
 
                 //Start DiskPart to fetch list of partition and try to identitfy volume for the selected volume
@@ -116,16 +117,16 @@ namespace SetupFromUSB.DiskDrive
                 String volumeNumber = string.Empty;
                 for (int i = 0; i < stringSeperators.Length; i++)
                 {
-                    // volumeNumber is left as the text of the last row checked. If no row matches,
-                    // it ends as the last index, so the SELECT below then targets that volume.
-                    volumeNumber = "VOLUME " + i.ToString();
-                    // After "VOLUME i" is removed, the first non-blank character of the row is the
-                    // drive letter column. The comparison is case-sensitive against driveName, so
-                    // driveName should be upper case.
-                    stringSeperators[i] = stringSeperators[i].ToUpper().Replace(volumeNumber, "");
+                    // A row reads "Volume ###  Ltr  Label ...": the number column is ten characters
+                    // wide and is followed by two spaces, and the letter stands in the middle of
+                    // the three-character Ltr column. Matching that whole prefix keeps the label of
+                    // an unlettered volume from being read as its letter. The comparison is
+                    // case-sensitive against driveName, so driveName should be upper case.
+                    stringSeperators[i] = stringSeperators[i].ToUpper().TrimStart();
 
-                    if (stringSeperators[i].Trim().Substring(0, 1).ToString() == driveName.Substring(0, 1))
+                    if (stringSeperators[i].StartsWith(("VOLUME " + i.ToString()).PadRight(13) + driveName.Substring(0, 1) + " "))
                     {
+                        volumeNumber = "VOLUME " + i.ToString();
                         break;
                     }
                 }
@@ -133,6 +134,12 @@ namespace SetupFromUSB.DiskDrive
                 //Wait for the process to cleanly exit
                 process.WaitForExit();
                 process.Close();
+
+                // No row holds the drive letter, so no volume is selected and nothing is cleaned.
+                if (volumeNumber == string.Empty)
+                {
+                    throw new Exception();
+                }
 
                 //Partition the disk
                 process.StartInfo = processStartInfo;
@@ -167,10 +174,15 @@ namespace SetupFromUSB.DiskDrive
                 //Validate the process output result
                 if (result.ToUpper().Contains("ACCESS") && result.ToUpper().Contains("DENIED"))
                 {
-                    // Only an output that contains both "ACCESS" and "DENIED" counts as a failure.
-                    // Any other DiskPart error text is treated as success.
+                    // An output that contains both "ACCESS" and "DENIED" gets the access-denied text.
                     string errorMessage = new ErrorParser().Parse(1, 1);
                     System.Windows.MessageBox.Show(errorMessage, "Error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                    return false;
+                }
+
+                // Any other failure shows as a missing confirmation of one of the three steps.
+                if (!(result.ToUpper().Contains("SUCCEEDED IN CLEANING THE DISK") && result.ToUpper().Contains("SUCCEEDED IN CREATING THE SPECIFIED PARTITION") && result.ToUpper().Contains("MARKED THE CURRENT PARTITION AS ACTIVE")))
+                {
                     return false;
                 }
             }
@@ -187,6 +199,15 @@ namespace SetupFromUSB.DiskDrive
                 string errorMessage = new ErrorParser().Parse(-1, -1);
                 System.Windows.MessageBox.Show(errorMessage, "Error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                 return false;
+            }
+            finally
+            {
+                // Close does nothing on a process already closed, so this releases DiskPart only
+                // when an exception left it open.
+                if (process != null)
+                {
+                    process.Close();
+                }
             }
             return true;
         }
