@@ -474,10 +474,10 @@ namespace SetupFromUSB.View
                     // For a progress callback, actionInfo points to a 32-bit integer percentage
                     // from 0 to 100.
                     int percentCompleted = Marshal.ReadInt32(actionInfo);
-                    // Both bars are advanced by adding to their current value. Each value is
-                    // capped at the bar's maximum.
-                    UpdateCurrentProgressBarValue(percentCompleted, UpdateProgressMode.AddValueToExistingValue);
-                    UpdateOverallProgressBarValue(percentCompleted, UpdateProgressMode.AddValueToExistingValue);
+                    // The percentage is the running total, so both bars are set, not added to. The
+                    // overall bar keeps the clean step's 1 unit, when it ran, before the format's 100.
+                    UpdateCurrentProgressBarValue(percentCompleted, UpdateProgressMode.SetNewValueDiscardOldValue);
+                    UpdateOverallProgressBarValue((this.isCleanDiskSelected ? 1 : 0) + percentCompleted, UpdateProgressMode.SetNewValueDiscardOldValue);
                     break;
 
                 // OUTPUT
