@@ -31,37 +31,19 @@ namespace SetupFromUSB.View
 
         #region Delegate
 
-        // ***************************************************
-
-        // Delegates
         private delegate void SetProgressbarMinAndMaxValuesDelegate(double minValue, double maxValue);
 
-        // ***************************************************
-
-        // Delegates
         private delegate void UpdateProgressOnCopyDelegate(int nPercent);
 
-        // ***************************************************
-
-        // Delegates
         private delegate void ShutDownApplicationDelegate();
 
-        // ***************************************************
-
-        // Delegates
         private delegate void UpdateLabelDelegate(Run labelToUpdate, string newValue);
 
-        // ***************************************************
-
-        // Delegates
         private delegate void TabChangerDelegate(TabItem tab);
         #endregion Delegate
 
         #region Constructors
 
-        // ***************************************************
-
-        // Constructor
         public MainWindow()
         {
             InitializeComponent();
@@ -71,9 +53,6 @@ namespace SetupFromUSB.View
 
         #region Event handling
 
-        // ***************************************************
-
-        // Event handling
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             InitializeWizard();
@@ -85,42 +64,27 @@ namespace SetupFromUSB.View
             rbNoFormat.IsChecked = true;
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnPrevious_Click(object sender, RoutedEventArgs e)
         {
             MoveBackward();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnNext_Click(object sender, RoutedEventArgs e)
         {
             MoveForward();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void txtSourceFiles_TextChanged(object sender, TextChangedEventArgs e)
         {
             SetButtonsState();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void rbFormatDrive_Checked(object sender, RoutedEventArgs e)
         {
             // Clean is offered only together with format.
             chkCleanDisk.IsEnabled = true;
         }
 
-        // ***************************************************
-
-        // Event handling
         private void rbNoFormat_Checked(object sender, RoutedEventArgs e)
         {
             // Leaving format mode also unticks clean, so clean never stays selected without
@@ -130,9 +94,6 @@ namespace SetupFromUSB.View
             SetButtonsState();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void cmbDisks_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Every change of drive resets the options to "do not format" without clean, so an
@@ -144,17 +105,11 @@ namespace SetupFromUSB.View
             SetButtonsState();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnExit_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Application.Current.Shutdown();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnBrowseSource_Click(object sender, RoutedEventArgs e)
         {
             FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
@@ -211,17 +166,11 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnRefreshDisk_Click(object sender, RoutedEventArgs e)
         {
             FillDriveList();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnFinish_Click(object sender, RoutedEventArgs e)
         {
             UpdateLabel(this.txtCurrentActivity, Properties.Resources.PrepareDiskScreenCurrentActivityText + " " + Properties.Resources.PrepareDiskInitializingText);
@@ -270,42 +219,27 @@ namespace SetupFromUSB.View
             createDiskThread.Start();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void TitleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             this.DragMove();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnAbout_Click(object sender, RoutedEventArgs e)
         {
             frmAbout frmabout = new frmAbout();
             frmabout.ShowDialog();
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnDonate_Click(object sender, RoutedEventArgs e)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://project.example/donate"));
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnComments_Click(object sender, RoutedEventArgs e)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://project.example/"));
         }
 
-        // ***************************************************
-
-        // Event handling
         private void btnSettings_Click(object sender, RoutedEventArgs e)
         {
             frmSettings frmsettings = new frmSettings();
@@ -314,9 +248,6 @@ namespace SetupFromUSB.View
         #endregion Event handling
 
         #region Event Handler
-        // ***************************************************
-
-        // Event Handler
         private void copyEngineExtended_CopyStarted(FileCopy.Attribute.CopyFileAttribute copyAttributes)
         {
             if (this.pbrCurrentActivity.Dispatcher.CheckAccess())
@@ -333,9 +264,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Event Handler
         private void copyEngineExtended_UpdateProgress(FileCopy.Delegates.UpdateProgressEventArgs updateProgressEventArgs)
         {
             UpdateCurrentProgressBarValue(updateProgressEventArgs.CurrentFileBytesWritten, UpdateProgressMode.SetNewValueDiscardOldValue);
@@ -343,17 +271,11 @@ namespace SetupFromUSB.View
             UpdateEstimatedRemainingTime(updateProgressEventArgs.EstimatedSecondsRemaining);
         }
 
-        // ***************************************************
-
-        // Event Handler
         private void pbrCurrentActivity_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             UpdateCurrentProgressBarText(e.NewValue, pbrCurrentActivity.Maximum);
         }
 
-        // ***************************************************
-
-        // Event Handler
         private void pbrOverallProgress_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             UpdateOverallProgressBarText(e.NewValue, this.pbrOverallProgress.Maximum);
@@ -362,9 +284,6 @@ namespace SetupFromUSB.View
 
         #region Business Logic
 
-        // ***************************************************
-
-        // Business Logic
         private void CreateDisk()
         {
             // The file list is built on this worker thread from selectedSource and
@@ -401,9 +320,6 @@ namespace SetupFromUSB.View
             this.CopyFiles(copyEngineExtended);
         }
 
-        // ***************************************************
-
-        // Business Logic
         private List<FileCopy.Attribute.CopyFileAttribute> GetFilesToCopy()
         {
             List<FileCopy.Attribute.CopyFileAttribute> filesToCopy = new List<FileCopy.Attribute.CopyFileAttribute>();
@@ -424,9 +340,6 @@ namespace SetupFromUSB.View
             return filesToCopy;
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void SetSourceAndDestinationInSummary()
         {
             this.txtSelectedSource.Text = this.txtSourceName.Text;
@@ -438,9 +351,6 @@ namespace SetupFromUSB.View
             this.txtCleanPartition.Text = this.chkCleanDisk.IsChecked == true ? Properties.Resources.SummaryScreenCleanPartitions : Properties.Resources.SummaryScreenDoNotCleanPartitions;
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void CleanDisk()
         {
             if (!this.isCleanDiskSelected)
@@ -461,9 +371,6 @@ namespace SetupFromUSB.View
             UpdateOverallProgressBarValue(1, UpdateProgressMode.AddValueToExistingValue);
         }
 
-        // ***************************************************
-
-        // Business Logic
         private int FormatProgressUpdate(CallbackCommand callbackCommand, int subAction, IntPtr actionInfo)
         {
             switch (callbackCommand)
@@ -494,9 +401,6 @@ namespace SetupFromUSB.View
             return 1;
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void UpdateCurrentProgressBarValue(double newValue, UpdateProgressMode updateProgressMode)
         {
             double valueToSet = newValue;
@@ -519,9 +423,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void UpdateCurrentProgressBarText(double value, double maxProgressbarValue)
         {
             if (this.txtCurrentPercentage.Dispatcher.CheckAccess())
@@ -537,9 +438,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void UpdateOverallProgressBarValue(double newValue, UpdateProgressMode updateProgressMode)
         {
             double valueToSet = newValue;
@@ -560,9 +458,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void UpdateOverallProgressBarText(double value, double maxProgressbarValue)
         {
             if (this.txtOverallPercentage.Dispatcher.CheckAccess())
@@ -577,9 +472,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void SetOverallProgressBarMinMaxValue(double minValue, double maxValue)
         {
             if (this.pbrOverallProgress.Dispatcher.CheckAccess())
@@ -595,9 +487,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void SetCurrentProgressBarMinMaxValue(double minValue, double maxValue)
         {
             if (this.pbrCurrentActivity.Dispatcher.CheckAccess())
@@ -614,9 +503,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Business Logic
         private void UpdateEstimatedRemainingTime(double secondsRemaining)
         {
             if (this.txtRemainingTime.Dispatcher.CheckAccess())
@@ -636,9 +522,6 @@ namespace SetupFromUSB.View
 
         #region Wizard Logic
 
-        // ***************************************************
-
-        // Wizard Logic
         private void InitializeWizard()
         {
             // The tab headers are hidden so that the tabs can be changed only through the wizard
@@ -650,9 +533,6 @@ namespace SetupFromUSB.View
             this.tabPrepareDisk.Visibility = System.Windows.Visibility.Hidden;
         }
 
-        // ***************************************************
-
-        // Wizard Logic
         private void MoveForward()
         {
             int tabIndex = this.tabMain.SelectedIndex;
@@ -709,9 +589,6 @@ namespace SetupFromUSB.View
             this.SetButtonsState();
         }
 
-        // ***************************************************
-
-        // Wizard Logic
         private void MoveBackward()
         {
             int tabIndex = this.tabMain.SelectedIndex;
@@ -731,9 +608,6 @@ namespace SetupFromUSB.View
 
         #region Data Validations
 
-        // ***************************************************
-
-        // Data Validations
         private void SetButtonsState()
         {
             this.btnClose.IsEnabled = true;
@@ -789,9 +663,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Data Validations
         private bool IsSourceValid()
         {
             bool isSourceValid = true;
@@ -810,9 +681,6 @@ namespace SetupFromUSB.View
             return isSourceValid;
         }
 
-        // ***************************************************
-
-        // Data Validations
         private bool IsDestinationValid()
         {
             bool isDestinationValid = true;
@@ -826,9 +694,6 @@ namespace SetupFromUSB.View
             return isDestinationValid;
         }
 
-        // ***************************************************
-
-        // Data Validations
         private void FillDriveList()
         {
             // Clearing the list changes the selection, which resets the format options through
@@ -849,9 +714,6 @@ namespace SetupFromUSB.View
 
         #region Disk Format
 
-        // ***************************************************
-
-        // Disk Format
         private void FormatDrive()
         {
             DiskDrive.Disk disk = new DiskDrive.Disk();
@@ -886,9 +748,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Disk Format
         private void SelectTab(TabItem tab)
         {
             // The static mutex makes sure only one SelectTab call at a time changes the selected
@@ -931,9 +790,6 @@ namespace SetupFromUSB.View
             this.ShutdownApplication();
         }
 
-        // ***************************************************
-
-        // Copy Files
         private void UpdateLabel(Run labelToUpdate, string newValue)
         {
             if (labelToUpdate.Dispatcher.CheckAccess())
@@ -948,9 +804,6 @@ namespace SetupFromUSB.View
             }
         }
 
-        // ***************************************************
-
-        // Copy Files
         private void ShutdownApplication()
         {
             if (this.Dispatcher.CheckAccess())
@@ -968,9 +821,6 @@ namespace SetupFromUSB.View
         /// </summary>
         private static System.Threading.Mutex mutex = new System.Threading.Mutex();
 
-        // ***************************************************
-
-        // Copy Files
         private bool IsDiskCapacitySufficient()
         {
             bool returnValue = false;
@@ -1000,9 +850,6 @@ namespace SetupFromUSB.View
             return returnValue;
         }
 
-        // ***************************************************
-
-        // Copy Files
         private bool IsFreeSpaceAvailable()
         {
             bool returnValue = false;
@@ -1031,9 +878,6 @@ namespace SetupFromUSB.View
             return returnValue;
         }
 
-        // ***************************************************
-
-        // Copy Files
         private bool IsDiskFormatCompatible()
         {
             bool returnValue = false;
