@@ -24,19 +24,19 @@ namespace Utilities
             switch(count)
             {
                 case 0:
-                    diskSizeStr = ((double)diskSize).ToString(formatType) + " B";
+                    diskSizeStr = diskSize.ToString(formatType) + " B";
                     break;
                 case 1:
-                    diskSizeStr = ((double)diskSize).ToString(formatType) + " KB";
+                    diskSizeStr = diskSize.ToString(formatType) + " KB";
                     break;
                 case 2:
-                    diskSizeStr = ((double)diskSize).ToString(formatType) + " MB";
+                    diskSizeStr = diskSize.ToString(formatType) + " MB";
                     break;
                 case 3:
-                    diskSizeStr = ((double)diskSize).ToString(formatType) + " GB";
+                    diskSizeStr = diskSize.ToString(formatType) + " GB";
                     break;
                 case 4:
-                    diskSizeStr = ((double)diskSize).ToString(formatType) + " TB";
+                    diskSizeStr = diskSize.ToString(formatType) + " TB";
                     break;
                 // Anything past TB returns an empty string.
                 default:

@@ -32,7 +32,7 @@ namespace SetupFromUSB.Common
                     xmlSetting.Load(fsRead);
                     // Reads the second top-level node, so the file's node order is fixed; a file
                     // with one node throws and falls back to "en-US".
-                    ApplicationSettings.SelectedLanguage = xmlSetting.ChildNodes[1].InnerText.ToString(); //Note Language Culture name will always be on second index, don't alter the order of tags
+                    ApplicationSettings.SelectedLanguage = xmlSetting.ChildNodes[1].InnerText; //Note Language Culture name will always be on second index, don't alter the order of tags
                     
                     fsRead.Close();
                 }

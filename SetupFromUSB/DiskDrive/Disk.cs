@@ -254,16 +254,16 @@ namespace SetupFromUSB.DiskDrive
                     try
                     {
                         // An empty or whitespace label is shown as "Volume name not specified".
-                        String volumeName = driveInfo.VolumeLabel.ToString().Trim() == string.Empty ? "Volume name not specified" : driveInfo.VolumeLabel.ToString().Trim();
+                        String volumeName = driveInfo.VolumeLabel.Trim() == string.Empty ? "Volume name not specified" : driveInfo.VolumeLabel.Trim();
 
                         // Reading TotalSize or DriveFormat throws when the drive is not ready, for
                         // example a card reader with no media. The catch below still lists the
                         // drive, with size 0 and type Unknown.
-                        displayString = driveInfo.Name.ToString() + " - " + FileUtility.GetDiskSizeString(Convert.ToInt64(driveInfo.TotalSize), "0000.000") + " - " + driveInfo.DriveFormat.ToString() + " -  (Removable Disk Drive) - " + volumeName;
+                        displayString = driveInfo.Name + " - " + FileUtility.GetDiskSizeString(driveInfo.TotalSize, "0000.000") + " - " + driveInfo.DriveFormat + " -  (Removable Disk Drive) - " + volumeName;
                         
                         DiskDriveType diskDriveType = DiskDriveType.Unknown;
 
-                        switch (driveInfo.DriveFormat.ToString())
+                        switch (driveInfo.DriveFormat)
                         {
                             case "NTFS":
                                 diskDriveType = DiskDriveType.NTFS;
@@ -282,12 +282,12 @@ namespace SetupFromUSB.DiskDrive
                         // Name is in the form "E:\", so the first two characters give "E:", which
                         // matches the WMI LogicalDisk Name format and lets the deduplication join
                         // work.
-                        diskInfo = new DiskInfo(diskDriveType, Convert.ToInt64(driveInfo.TotalSize), driveInfo.Name.Substring(0, 2), displayString, false, driveInfo.AvailableFreeSpace);
+                        diskInfo = new DiskInfo(diskDriveType, driveInfo.TotalSize, driveInfo.Name.Substring(0, 2), displayString, false, driveInfo.AvailableFreeSpace);
                     }
                     catch
                     {
-                        displayString = driveInfo.Name.ToString() + " (Unable to identify disk information)";
-                        diskInfo = new DiskInfo(DiskDriveType.Unknown, Convert.ToInt64(0), driveInfo.Name.Substring(0, 2), displayString, false, 0);
+                        displayString = driveInfo.Name + " (Unable to identify disk information)";
+                        diskInfo = new DiskInfo(DiskDriveType.Unknown, 0, driveInfo.Name.Substring(0, 2), displayString, false, 0);
                     }
                     connectedUSBFlash.Add(diskInfo);
                 }
@@ -353,7 +353,7 @@ namespace SetupFromUSB.DiskDrive
                                     // A "\\" is added here because the WMI Name has no trailing
                                     // backslash, so the display text matches the DriveInfo form.
                                     displayString = logicalDisk["Name"].ToString() + "\\ (Unable to identify disk information)";
-                                    diskInfo = new DiskInfo(DiskDriveType.Unknown, Convert.ToInt64(0), logicalDisk["Name"].ToString(), displayString, false, 0);
+                                    diskInfo = new DiskInfo(DiskDriveType.Unknown, 0, logicalDisk["Name"].ToString(), displayString, false, 0);
                                 }
 
                                 connectedUSBHDD.Add(diskInfo);
@@ -386,8 +386,7 @@ namespace SetupFromUSB.DiskDrive
         private string GetBootSecPath(String sourceLocation)
         {
             // For example "D:\" gives "D:\BOOT" and "D:\Setup" gives "D:\Setup\BOOT".
-            String bootSecFilePath = Path.Combine(sourceLocation, "BOOT");
-            return bootSecFilePath;
+            return Path.Combine(sourceLocation, "BOOT");
         }
 
         /// <summary>

@@ -213,8 +213,6 @@ namespace SetupFromUSB.View
             this.isCleanDiskSelected = this.chkCleanDisk.IsChecked == true;
             this.isFormatDiskSelected = this.rbFormatDrive.IsChecked == true;
 
-            DiskDrive.Disk disk = new DiskDrive.Disk();
-
             var createDiskThread = new Thread(new ThreadStart(CreateDisk));
             createDiskThread.Start();
         }
@@ -254,7 +252,7 @@ namespace SetupFromUSB.View
             {
                 this.pbrCurrentActivity.Minimum = 0;
                 this.pbrCurrentActivity.Maximum = copyAttributes.FileSizeInBytes;
-                UpdateLabel(this.txtCurrentActivity, Properties.Resources.PrepareDiskScreenCurrentActivityText + " " + Properties.Resources.PrepareDiskScreenCopyFileText + " " + copyAttributes.SourceFilePath + " - " + Utilities.FileUtility.GetDiskSizeString((long)copyAttributes.FileSizeInBytes, "0.000"));
+                UpdateLabel(this.txtCurrentActivity, Properties.Resources.PrepareDiskScreenCurrentActivityText + " " + Properties.Resources.PrepareDiskScreenCopyFileText + " " + copyAttributes.SourceFilePath + " - " + Utilities.FileUtility.GetDiskSizeString(copyAttributes.FileSizeInBytes, "0.000"));
             }
             else
             {
