@@ -111,20 +111,20 @@ namespace SetupFromUSB.DiskDrive
 
                 // Each volume row becomes one element. The header rows have already been cut off
                 // above, so element i is expected to be volume i.
-                String[] stringSeperators = result.Replace("\r\n", "|").Split(new char[] { '|' });
+                String[] volumeRows = result.Replace("\r\n", "|").Split(new char[] { '|' });
 
                 //Get volume number
                 String volumeNumber = string.Empty;
-                for (int i = 0; i < stringSeperators.Length; i++)
+                for (int i = 0; i < volumeRows.Length; i++)
                 {
                     // A row reads "Volume ###  Ltr  Label ...": the number column is ten characters
                     // wide and is followed by two spaces, and the letter stands in the middle of
                     // the three-character Ltr column. Matching that whole prefix keeps the label of
                     // an unlettered volume from being read as its letter. The comparison is
                     // case-sensitive against driveName, so driveName should be upper case.
-                    stringSeperators[i] = stringSeperators[i].ToUpper().TrimStart();
+                    volumeRows[i] = volumeRows[i].ToUpper().TrimStart();
 
-                    if (stringSeperators[i].StartsWith(("VOLUME " + i.ToString()).PadRight(13) + driveName.Substring(0, 1) + " "))
+                    if (volumeRows[i].StartsWith(("VOLUME " + i.ToString()).PadRight(13) + driveName.Substring(0, 1) + " "))
                     {
                         volumeNumber = "VOLUME " + i.ToString();
                         break;
@@ -217,22 +217,22 @@ namespace SetupFromUSB.DiskDrive
         /// </summary>
         public ArrayList GetDiskInfo(DriveType driveType)
         {
-            ArrayList allUsbFlash = new ArrayList();
+            ArrayList allUsbDrives = new ArrayList();
 
             ArrayList connectedUSBFlash = GetConnectedUSBFlashDriveInfo(driveType);
-            ArrayList connectedUSBHDDRive = GetConnectedUSBHDDriveInfo(driveType);
+            ArrayList connectedUSBHDD = GetConnectedUSBHDDriveInfo(driveType);
 
             //Remove the duplicated objects and fetch unique objects from the manageObject 
-            List<DiskInfo> removeItems = connectedUSBFlash.Cast<DiskInfo>().Join(connectedUSBHDDRive.Cast<DiskInfo>(), usbDisk => usbDisk.DriveLetter, usbHDD => usbHDD.DriveLetter, (usbDisk, usbHDD) => usbHDD).ToList();
+            List<DiskInfo> removeItems = connectedUSBFlash.Cast<DiskInfo>().Join(connectedUSBHDD.Cast<DiskInfo>(), usbDisk => usbDisk.DriveLetter, usbHDD => usbHDD.DriveLetter, (usbDisk, usbHDD) => usbHDD).ToList();
             foreach (var drive in removeItems)
             {
-                connectedUSBHDDRive.Remove(drive);
+                connectedUSBHDD.Remove(drive);
             }
 
-            allUsbFlash.AddRange(connectedUSBFlash);
-            allUsbFlash.AddRange(connectedUSBHDDRive);
+            allUsbDrives.AddRange(connectedUSBFlash);
+            allUsbDrives.AddRange(connectedUSBHDD);
 
-            return allUsbFlash;
+            return allUsbDrives;
         }
 
         /// <summary>

@@ -508,8 +508,8 @@ namespace SetupFromUSB.View
                 // The fractional part of the seconds is dropped by the cast. Only hours, minutes
                 // and seconds are shown, so 3725 seconds becomes "01:02:05". Whole days do not
                 // appear in the text.
-                TimeSpan remainigTime = new TimeSpan(0, 0, (int)secondsRemaining);
-                this.txtRemainingTime.Text = remainigTime.Hours.ToString("00") + ":" + remainigTime.Minutes.ToString("00") + ":" + remainigTime.Seconds.ToString("00");
+                TimeSpan remainingTime = new TimeSpan(0, 0, (int)secondsRemaining);
+                this.txtRemainingTime.Text = remainingTime.Hours.ToString("00") + ":" + remainingTime.Minutes.ToString("00") + ":" + remainingTime.Seconds.ToString("00");
             }
             else
             {

@@ -84,33 +84,33 @@ namespace SetupFromUSB.View
                 row.Height = GridLength.Auto;
                 this.grdHelpers.RowDefinitions.Add(row);
 
-                TextBlock txt1 = new TextBlock();
-                txt1.HorizontalAlignment = HorizontalAlignment.Right;
-                txt1.Text = helpers[i].HelperType;
+                TextBlock txtHelperType = new TextBlock();
+                txtHelperType.HorizontalAlignment = HorizontalAlignment.Right;
+                txtHelperType.Text = helpers[i].HelperType;
 
-                Grid.SetRow(txt1, i);
-                Grid.SetColumn(txt1, 1);
+                Grid.SetRow(txtHelperType, i);
+                Grid.SetColumn(txtHelperType, 1);
 
-                this.grdHelpers.Children.Add(txt1);
+                this.grdHelpers.Children.Add(txtHelperType);
 
-                TextBlock txt2 = new TextBlock();
-                txt2.HorizontalAlignment = HorizontalAlignment.Center;
-                txt2.Text = ":";
+                TextBlock txtSeparator = new TextBlock();
+                txtSeparator.HorizontalAlignment = HorizontalAlignment.Center;
+                txtSeparator.Text = ":";
 
-                Grid.SetRow(txt2, i);
-                Grid.SetColumn(txt2, 2);
+                Grid.SetRow(txtSeparator, i);
+                Grid.SetColumn(txtSeparator, 2);
 
-                this.grdHelpers.Children.Add(txt2);
+                this.grdHelpers.Children.Add(txtSeparator);
 
-                TextBlock txt3 = new TextBlock();
-                txt3.HorizontalAlignment = HorizontalAlignment.Left;
-                txt3.FontWeight = FontWeights.Bold;
-                txt3.Text = helpers[i].HelperName;
+                TextBlock txtHelperName = new TextBlock();
+                txtHelperName.HorizontalAlignment = HorizontalAlignment.Left;
+                txtHelperName.FontWeight = FontWeights.Bold;
+                txtHelperName.Text = helpers[i].HelperName;
 
-                Grid.SetRow(txt3, i);
-                Grid.SetColumn(txt3, 3);
+                Grid.SetRow(txtHelperName, i);
+                Grid.SetColumn(txtHelperName, 3);
 
-                this.grdHelpers.Children.Add(txt3);
+                this.grdHelpers.Children.Add(txtHelperName);
             }
         }
 

@@ -12,7 +12,7 @@ using System.Xml;
 namespace SetupFromUSB.View
 {
     /// <summary>
-    /// Interaction logic for frmSetttings.xaml
+    /// Interaction logic for frmSettings.xaml
     /// </summary>
     public partial class frmSettings : Window
     {
