@@ -11,7 +11,7 @@ namespace Utilities
         public static string GetDiskSizeString(long diskSizeInBytes, string formatType)
         {
             string diskSizeStr = string.Empty;
-            double diskSize = Convert.ToDouble(diskSizeInBytes);
+            double diskSize = diskSizeInBytes;
             int count = 0;
             // Strict greater-than keeps exactly 1024 in the lower unit, so 1048576 gives "1024 KB"
             // rather than "1 MB". Negative input never divides and stays in B.

@@ -12,7 +12,7 @@ namespace SetupFromUSB.DiskDrive
         /// format and must stay referenced until the call returns.
         /// </summary>
         [System.Runtime.InteropServices.DllImport("FMIFS.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
-        public static extern void FormatEx(string driveLetter, int mediaFlag, string fsType, string label, int quickFormat, int clusterSize, global::SetupFromUSB.DiskDrive.DiskDriveDelegates.DiskDriveFormatCallBackDelegates callBackDelegate);
+        public static extern void FormatEx(string driveLetter, int mediaFlag, string fsType, string label, int quickFormat, int clusterSize, DiskDriveDelegates.DiskDriveFormatCallBackDelegates callBackDelegate);
                 
         #endregion FormatDriveUsingWindowsLib
 
